@@ -1,0 +1,158 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace DalviTra
+{
+    /// <summary>
+    /// Side-panel view model for the keyboard's theme picker; it acts on the first currently
+    /// selected shape only.
+    /// </summary>
+    public class MusicKeyboardEditorVM : EditorInstance<MusicKeyboardEditorVM>
+    {
+        public MusicKeyboardEditorVM()
+        {
+            List<object> p = new List<object>();
+            p.Add(PrepareEvents.TransformUpdate);
+            Register(p);
+            // Stores this object in the static instance slot so it can be reached without a
+            // reference.
+            DalviTra.MusicKeyboardEditorVM.instance = this;
+            RegisterPage(this);
+        }
+
+        /// <summary>
+        /// True from the start of a theme download until its callback runs; while set, theme
+        /// changes are ignored.
+        /// </summary>
+        private bool isDownloading;
+
+        public bool IsDownloading
+        {
+            get { return isDownloading; }
+            set { Set(ref isDownloading, value); }
+        }
+
+        private System.Collections.ObjectModel.ObservableCollection<MusicKeyboardTheme> themes;
+
+        /// <summary>
+        /// 种类
+        /// </summary>
+        public System.Collections.ObjectModel.ObservableCollection<MusicKeyboardTheme> Themes
+        {
+            get { return themes; }
+            set
+            {
+                Set(ref themes, value);
+            }
+        }
+
+        private MusicKeyboardTheme selectTheme;
+
+        /// <summary>
+        /// 种类
+        /// </summary>
+        public MusicKeyboardTheme SelectTheme
+        {
+            get { return selectTheme; }
+            set
+            {
+                // A second pick during a download is dropped and SelectTheme keeps its old value,
+                // so callbacks cannot overlap.
+                if (IsDownloading == true)
+                {
+                    return;
+                }
+                if (value != selectTheme)
+                {
+                    // The theme is written only to the first selected shape, and only when it is a
+                    // keyboard with an extension style.
+                    if (SelectShapeVMManager.CurrentSelectShapeVMs.Any()==true)
+                    {
+                        var selectKeyboard=SelectShapeVMManager.CurrentSelectShapeVMs[0];
+                        if(selectKeyboard is MusicKeyboardShapeVM musicKeyboard&&musicKeyboard.Shape.extensionStyle != null)
+                        {
+                           
+                            IsDownloading = true;
+                            //下载资源包
+                            HttpDownloadHelper.DownloadImagesToPresentation(new List<string>() {
+                                value.BackImage,
+                                value.BlackKeyNormalBack,
+                                value.BlackKeyPressedBack,
+                                value.NormalButtonBack,
+                                value.NormalButtonPressedBack,
+                                value.WhiteKeyNormalBack,
+                                value.WhiteKeyPressedBack,
+                                value.SwitchBack,
+                                value.SwitchButtonBack,
+                                value.ReturnButtonIcon
+                            }, (list) =>
+                            {
+                                // A null list means the download failed; the keyboard keeps its
+                                // old theme but IsDownloading is still cleared below.
+                                if (list != null)
+                                {
+                                    var backImage = list[0];
+                                    var blackKeyNormalBack = list[1];
+                                    var blackKeyPressedBack = list[2];
+                                    var normalButtonBack = list[3];
+                                    var normalButtonPressedBack = list[4];
+                                    var whiteKeyNormalBack = list[5];
+                                    var whiteKeyPressedBack = list[6];
+                                    var switchBack = list[7];
+                                    var switchButtonBack = list[8];
+                                    var returnButtonIcon = list[9];
+                                    // A new theme object is built from the downloaded paths so the
+                                    // shared entry in the Themes list keeps its original image
+                                    // values.
+                                    MusicKeyboardTheme theme = new MusicKeyboardTheme();
+                                    theme.Id = value.Id;
+                                    theme.Name = value.Name;
+                                    theme.ThemeColor = value.ThemeColor;
+                                    theme.BackImage = backImage;
+                                    theme.BlackKeyNormalBack = blackKeyNormalBack;
+                                    theme.BlackKeyPressedBack = blackKeyPressedBack;
+                                    theme.NormalButtonBack = normalButtonBack;
+                                    theme.NormalButtonPressedBack = normalButtonPressedBack;
+                                    theme.WhiteKeyNormalBack = whiteKeyNormalBack;
+                                    theme.WhiteKeyPressedBack = whiteKeyPressedBack;
+                                    theme.SwitchBack = switchBack;
+                                    theme.SwitchButtonBack = switchButtonBack;
+                                    theme.ReturnButtonIcon = returnButtonIcon;
+                                    theme.Thumbnail = value.Thumbnail;
+                                    (musicKeyboard.Shape.extensionStyle as MusicKeyboardShapeExtStyle).Theme = theme;
+                                }
+                                IsDownloading = false;
+                            });
+                        }
+                    }
+                }
+                // The field changes even when no keyboard is selected or the download is still
+                // running, so the panel shows the pick at once.
+                Set(ref selectTheme, value);
+            }
+        }
+
+        public override void RaiseProperty()
+        {
+        }
+        public override void Show()
+        {
+            base.Show();
+            // The list is rebuilt from the config each time the panel is shown.
+            Themes = new System.Collections.ObjectModel.ObservableCollection<MusicKeyboardTheme>(KeyboardThemeConfig.Themes);
+            if (SelectShapeVMManager.CurrentSelectShapeVMs.Any() == true)
+            {
+                var selectKeyboard = SelectShapeVMManager.CurrentSelectShapeVMs[0];
+                if (selectKeyboard is MusicKeyboardShapeVM musicKeyboard && musicKeyboard.Shape.extensionStyle != null)
+                {
+                    // Matching by Id and not by reference is needed because the stored theme is a
+                    // copy; with no match SelectTheme becomes null.
+                    SelectTheme = Themes.FirstOrDefault(x => x.Id == (musicKeyboard.Shape.extensionStyle as MusicKeyboardShapeExtStyle).Theme.Id);
+                    return;
+                }
+            }
+            SelectTheme = Themes.FirstOrDefault();
+            
+        }
+    }
+}
