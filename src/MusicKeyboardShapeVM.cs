@@ -85,10 +85,13 @@ namespace DalviTra
                 {
                     switch (keyDown)
                     {
-                        // Back and Delete remove the last note whatever the focus state.
+                        // Back and Delete remove the last note, like the note keys only with focus.
                         case Key.Back:
                         case Key.Delete:
-                            DeleteNote();
+                            if (IsOnFocus)
+                            {
+                                DeleteNote();
+                            }
                             break;
                         default:
                             KeyPress(keyDown);

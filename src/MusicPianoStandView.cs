@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
-using DalviTraManager;
 using DalviTra.ShapeBase;
 
 namespace DalviTra
@@ -81,7 +80,7 @@ namespace DalviTra
         }
 
         /// <summary>
-        /// Wires two scroll paths: user scrolling toggles ReturmButton, and a Horizontal message
+        /// Wires two scroll paths: user scrolling toggles ReturmButton, and a NotePress message
         /// scrolls the list to a given offset.
         /// </summary>
         public MusicPianoStandView()
@@ -97,7 +96,7 @@ namespace DalviTra
                 })
             );
 
-            MessengerHelper.Register(this, MusicKeyboardType.Horizontal, new Action<MsgBase>((MsgBase msg) =>
+            MessengerHelper.Register(this, MusicKeyboardType.NotePress, new Action<MsgBase>((MsgBase msg) =>
             {
                 // Posted to the dispatcher so the scroll runs on the UI thread. msg.data must be a
                 // boxed int, because unboxing any other type throws. If ScrollHost is not a
