@@ -32,13 +32,12 @@ namespace DalviTra
     {
         static int lastId;
         public int id;
-        public ShapeType shapeType;
         public object extensionStyle;
         public ShapeStyle shapeStyle = new ShapeStyle();
 
         public static Shape BlankShape(ShapeType shapeType)
         {
-            return new Shape { id = Interlocked.Increment(ref lastId), shapeType = shapeType };
+            return new Shape { id = Interlocked.Increment(ref lastId) };
         }
     }
 }
