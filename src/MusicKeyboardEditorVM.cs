@@ -62,7 +62,8 @@ namespace DalviTra
                 {
                     return;
                 }
-                if (value != selectTheme)
+                // A null pick (the keyboard's theme is not in the config) has nothing to download.
+                if (value != null && value != selectTheme)
                 {
                     // The theme is written only to the first selected shape, and only when it is a
                     // keyboard with an extension style.

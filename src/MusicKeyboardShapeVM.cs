@@ -183,9 +183,9 @@ namespace DalviTra
             else
             {
                 IsPlay = false;
-                // Thread.Abort ends playback mid-sleep, so the tone already playing is not stopped
-                // here.
+                // Thread.Abort ends playback mid-sleep, so the tone already playing is stopped here.
                 _playThread?.Abort();
+                midiPlayer.StopTone();
             }
         }
 
@@ -384,6 +384,10 @@ namespace DalviTra
             row = RowNoteList.LastOrDefault();
             if (row != null)
             {
+                if (CurrentNote != null)
+                {
+                    CurrentNote.IsSelected = false;
+                }
                 CurrentNote = row.MusicNote.LastOrDefault();
                 if (CurrentNote != null)
                 {
@@ -493,11 +497,16 @@ namespace DalviTra
                         }
                         midiPlayer.PlayTone(midiNote);
 
-                        // CurrentNote is set from the worker thread, and its setter raises change
-                        // events and sends messages off the UI thread.
-                        CurrentNote.IsSelected = false;
-                        CurrentNote = note;
-                        CurrentNote.IsSelected = true;
+                        // CurrentNote is set on the UI thread, where the user's edits also change it.
+                        DispatcherHelper.BeginInvoke(() =>
+                        {
+                            if (CurrentNote != null)
+                            {
+                                CurrentNote.IsSelected = false;
+                            }
+                            CurrentNote = note;
+                            CurrentNote.IsSelected = true;
+                        });
 
                         preMidiNote = midiNote;
                         // Interval is read on every step, so changing it alters the pace
@@ -516,8 +525,10 @@ namespace DalviTra
                 });
                 return;
             }
-            // Reached when IsPlay is false, so pressing play in that state only stops playback.
+            // Reached when IsPlay is false, so pressing play in that state only stops playback and
+            // silences the note that was sounding.
             _playThread?.Abort();
+            midiPlayer.StopTone();
         }
 
         private void Stop()

@@ -85,6 +85,9 @@ namespace DalviTra
         /// </summary>
         public MusicPianoStandView()
         {
+            // Each view gets its own lists; the metadata defaults would be shared by every view.
+            NoteList = new ObservableCollection<MusicNoteModel>();
+            RowNoteList = new ObservableCollection<RowMusicNoteModel>();
             InitializeComponent();
             ListBox.AddHandler(ScrollViewer.ScrollChangedEvent, 
                 new ScrollChangedEventHandler((sender, ex) => {

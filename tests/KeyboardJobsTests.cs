@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Threading;
+using System.Windows.Threading;
 using DalviTra;
 using DalviTra.MusicEditor;
 using Xunit;
@@ -42,6 +44,46 @@ namespace Tests
             foreach (var key in keys)
             {
                 keyboard.KeyDownCommand.Execute(key);
+            }
+        }
+
+        /// <summary>The UI thread: a dispatcher that runs until the tests end.</summary>
+        static readonly Lazy<Dispatcher> Ui = new Lazy<Dispatcher>(() =>
+        {
+            Dispatcher dispatcher = null;
+            var ready = new ManualResetEventSlim();
+            new Thread(() =>
+            {
+                dispatcher = Dispatcher.CurrentDispatcher;
+                ready.Set();
+                Dispatcher.Run();
+            }) { IsBackground = true }.Start();
+            ready.Wait();
+            return dispatcher;
+        });
+
+        /// <summary>Runs the action on the UI thread, as the view runs the keyboard's commands, and waits for it.</summary>
+        static void OnUi(Action action)
+        {
+            var done = new ManualResetEventSlim();
+            Ui.Value.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+            {
+                action();
+                done.Set();
+            }));
+            Assert.True(done.Wait(10000));
+        }
+
+        /// <summary>Asks the winmm stand-in how many notes still sound.</summary>
+        [DllImport("winmm.dll")]
+        static extern int midiOutSoundingNotes();
+
+        static void WaitUntil(Func<bool> condition)
+        {
+            var end = DateTime.Now.AddSeconds(10);
+            while (!condition() && DateTime.Now < end)
+            {
+                Thread.Sleep(10);
             }
         }
 
@@ -95,6 +137,7 @@ namespace Tests
             keyboard.Interval = 10;
             keyboard.NoteSelectCommand.Execute(keyboard.RowNoteList[0].MusicNote[1]);
             var played = new List<int>();
+            var threads = new List<Thread>();
             keyboard.PropertyChanged += (sender, e) =>
             {
                 if (e.PropertyName == "CurrentNote")
@@ -102,24 +145,50 @@ namespace Tests
                     lock (played)
                     {
                         played.Add(keyboard.CurrentNote.MidiNote.Id);
+                        threads.Add(Thread.CurrentThread);
                     }
                 }
             };
 
-            keyboard.IsPlay = true;
-            keyboard.PlayCommand.Execute(null);
-            var end = DateTime.Now.AddSeconds(10);
-            while (keyboard.IsPlay && DateTime.Now < end)
+            OnUi(() =>
             {
-                Thread.Sleep(10);
-            }
+                keyboard.IsPlay = true;
+                keyboard.PlayCommand.Execute(null);
+            });
+            WaitUntil(() => !keyboard.IsPlay);
 
             Assert.False(keyboard.IsPlay);
             lock (played)
             {
                 Assert.Equal(new[] { 64, 65 }, played);
+                Assert.All(threads, thread => Assert.Same(Ui.Value.Thread, thread));
             }
             Assert.Equal(new[] { false, false, false, true }, keyboard.RowNoteList[0].MusicNote.Select(note => note.IsSelected));
+
+            // Stopping playback, or entering study mode, mid-note silences that note.
+            keyboard.Interval = 60000;
+            var stops = new Action[]
+            {
+                () =>
+                {
+                    keyboard.IsPlay = false;
+                    keyboard.PlayCommand.Execute(null);
+                },
+                () => keyboard.IsStudyMode = true,
+            };
+            foreach (var stop in stops)
+            {
+                OnUi(() =>
+                {
+                    keyboard.IsPlay = true;
+                    keyboard.PlayCommand.Execute(null);
+                });
+                WaitUntil(() => midiOutSoundingNotes() > 0);
+                Assert.Equal(1, midiOutSoundingNotes());
+
+                OnUi(stop);
+                Assert.Equal(0, midiOutSoundingNotes());
+            }
         }
 
         [Fact]
@@ -197,6 +266,12 @@ namespace Tests
 
             panel.Show();
             Assert.Same(picked, panel.SelectTheme);
+
+            // A keyboard whose theme is gone from the config shows no pick and keeps its theme.
+            keyboard.ExtStyle.Theme = new MusicKeyboardTheme { Id = -1 };
+            panel.Show();
+            Assert.Null(panel.SelectTheme);
+            Assert.Equal(-1, keyboard.ExtStyle.Theme.Id);
         }
     }
 }

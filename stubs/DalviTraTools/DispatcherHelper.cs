@@ -27,7 +27,7 @@ namespace DalviTra
                 action();
                 return;
             }
-            dispatcher.BeginInvoke(action);
+            dispatcher.BeginInvoke(DispatcherPriority.Normal, action);
         }
     }
 

@@ -1,9 +1,11 @@
 /* Stands in for Windows' MIDI output (winmm.dll) on Linux runs: built into libwinmm.so, it plays
-   nothing and prints each message it receives on standard error. */
+   nothing, prints each message it receives on standard error and keeps which notes sound. */
 #include <stdio.h>
 #include <stdint.h>
+#include <string.h>
 
 static int handle = 1;
+static char sounding[128];
 
 unsigned int midiOutOpen(intptr_t *out, unsigned int device, intptr_t callback, intptr_t instance, unsigned int flags)
 {
@@ -15,12 +17,17 @@ unsigned int midiOutOpen(intptr_t *out, unsigned int device, intptr_t callback, 
 unsigned int midiOutShortMsg(intptr_t out, unsigned int message)
 {
     fprintf(stderr, "midiOutShortMsg status %02X data %u %u\n", message & 0xFF, (message >> 8) & 0x7F, (message >> 16) & 0x7F);
+    if ((message & 0xF0) == 0x90 || (message & 0xF0) == 0x80)
+        sounding[(message >> 8) & 0x7F] = (message & 0xF0) == 0x90 && (message >> 16) & 0x7F;
+    if ((message & 0xF0) == 0xB0 && ((message >> 8) & 0x7F) == 123)
+        memset(sounding, 0, sizeof sounding);
     return 0;
 }
 
 unsigned int midiOutReset(intptr_t out)
 {
     fprintf(stderr, "midiOutReset\n");
+    memset(sounding, 0, sizeof sounding);
     return 0;
 }
 
@@ -28,4 +35,13 @@ unsigned int midiOutClose(intptr_t out)
 {
     fprintf(stderr, "midiOutClose\n");
     return 0;
+}
+
+/* Not part of winmm: the tests ask it how many notes still sound. */
+int midiOutSoundingNotes(void)
+{
+    int count = 0;
+    for (int note = 0; note < 128; note++)
+        count += sounding[note];
+    return count;
 }
