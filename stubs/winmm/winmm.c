@@ -16,10 +16,11 @@ unsigned int midiOutOpen(intptr_t *out, unsigned int device, intptr_t callback, 
 
 unsigned int midiOutShortMsg(intptr_t out, unsigned int message)
 {
-    fprintf(stderr, "midiOutShortMsg status %02X data %u %u\n", message & 0xFF, (message >> 8) & 0x7F, (message >> 16) & 0x7F);
-    if ((message & 0xF0) == 0x90 || (message & 0xF0) == 0x80)
-        sounding[(message >> 8) & 0x7F] = (message & 0xF0) == 0x90 && (message >> 16) & 0x7F;
-    if ((message & 0xF0) == 0xB0 && ((message >> 8) & 0x7F) == 123)
+    unsigned int kind = message & 0xF0, data1 = (message >> 8) & 0x7F, data2 = (message >> 16) & 0x7F;
+    fprintf(stderr, "midiOutShortMsg status %02X data %u %u\n", message & 0xFF, data1, data2);
+    if (kind == 0x90 || kind == 0x80)
+        sounding[data1] = kind == 0x90 && data2 > 0;
+    if (kind == 0xB0 && data1 == 123)
         memset(sounding, 0, sizeof sounding);
     return 0;
 }
