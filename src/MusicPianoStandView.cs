@@ -80,7 +80,7 @@ namespace DalviTra
         }
 
         /// <summary>
-        /// Wires two scroll paths: user scrolling toggles ReturmButton, and a NotePress message
+        /// Wires two scroll paths: user scrolling toggles ReturnButton, and a NotePress message
         /// scrolls the list to a given offset.
         /// </summary>
         public MusicPianoStandView()
@@ -95,7 +95,7 @@ namespace DalviTra
                     // bubbling past this control. Hidden, unlike Collapsed, keeps the button's
                     // layout space.
                     ex.Handled = true;
-                    ReturmButton.Visibility = ex.VerticalOffset > 0 ? Visibility.Visible : Visibility.Hidden;
+                    ReturnButton.Visibility = ex.VerticalOffset > 0 ? Visibility.Visible : Visibility.Hidden;
                 })
             );
 
