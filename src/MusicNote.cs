@@ -37,7 +37,7 @@ namespace DalviTra
             set { SetValue(NoteProperty, value); }
         }
 
-        public new event PropertyChangedEventHandler PropertyChanged;
+        public event PropertyChangedEventHandler PropertyChanged;
 
         public virtual void RaisePropertyChanged(string propertyName)
         {
