@@ -131,13 +131,13 @@ namespace DalviTra
 				{
 					IsLowClef = isLowClef,
 				};
-				//目标弱音符
-				var before = new MusicNoteModel(midiNote, true)
+				//目标降号音符
+				var flat = new MusicNoteModel(midiNote, true)
 				{
 					IsLowClef = isLowClef
 				};
 				Notes.Add(sharp);
-				Notes.Add(before);
+				Notes.Add(flat);
 			}
 			else
 			{
