@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 
 namespace DalviTra
@@ -11,12 +12,10 @@ namespace DalviTra
     {
         public MusicKeyboardEditorVM()
         {
-            List<object> p = new List<object>();
-            p.Add(PrepareEvents.TransformUpdate);
-            Register(p);
+            Register(new List<object> { PrepareEvents.TransformUpdate });
             // Stores this object in the static instance slot so it can be reached without a
             // reference.
-            DalviTra.MusicKeyboardEditorVM.instance = this;
+            instance = this;
             RegisterPage(this);
         }
 
@@ -32,12 +31,12 @@ namespace DalviTra
             set { Set(ref isDownloading, value); }
         }
 
-        private System.Collections.ObjectModel.ObservableCollection<MusicKeyboardTheme> themes;
+        private ObservableCollection<MusicKeyboardTheme> themes;
 
         /// <summary>
         /// 种类
         /// </summary>
-        public System.Collections.ObjectModel.ObservableCollection<MusicKeyboardTheme> Themes
+        public ObservableCollection<MusicKeyboardTheme> Themes
         {
             get { return themes; }
             set
@@ -140,7 +139,7 @@ namespace DalviTra
         {
             base.Show();
             // The list is rebuilt from the config each time the panel is shown.
-            Themes = new System.Collections.ObjectModel.ObservableCollection<MusicKeyboardTheme>(KeyboardThemeConfig.Themes);
+            Themes = new ObservableCollection<MusicKeyboardTheme>(KeyboardThemeConfig.Themes);
             if (SelectShapeVMManager.CurrentSelectShapeVMs.Any() == true)
             {
                 var selectKeyboard = SelectShapeVMManager.CurrentSelectShapeVMs[0];

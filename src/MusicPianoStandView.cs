@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -12,7 +13,7 @@ namespace DalviTra
     /// <summary>
     /// MusicPianoStandView.xaml 的交互逻辑
     /// </summary>
-    public partial class MusicPianoStandView : UserControl, System.ComponentModel.INotifyPropertyChanged
+    public partial class MusicPianoStandView : UserControl, INotifyPropertyChanged
     {
 
         public static readonly DependencyProperty ThemeColorProperty =
@@ -55,11 +56,11 @@ namespace DalviTra
             get { return (ICommand)GetValue(NoteSelectCommandProperty); }
             set { SetValue(NoteSelectCommandProperty, value); }
         }
-        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        public event PropertyChangedEventHandler PropertyChanged;
 
         public virtual void RaisePropertyChanged(string propertyName)
         {
-            PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
         protected void Set<T>(ref T field, T newValue, string propertyName)
