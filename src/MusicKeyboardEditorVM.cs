@@ -91,16 +91,6 @@ namespace DalviTra
                                 // old theme but IsDownloading is still cleared below.
                                 if (list != null)
                                 {
-                                    var backImage = list[0];
-                                    var blackKeyNormalBack = list[1];
-                                    var blackKeyPressedBack = list[2];
-                                    var normalButtonBack = list[3];
-                                    var normalButtonPressedBack = list[4];
-                                    var whiteKeyNormalBack = list[5];
-                                    var whiteKeyPressedBack = list[6];
-                                    var switchBack = list[7];
-                                    var switchButtonBack = list[8];
-                                    var returnButtonIcon = list[9];
                                     // A new theme object is built from the downloaded paths so the
                                     // shared entry in the Themes list keeps its original image
                                     // values.
@@ -108,16 +98,16 @@ namespace DalviTra
                                     theme.Id = value.Id;
                                     theme.Name = value.Name;
                                     theme.ThemeColor = value.ThemeColor;
-                                    theme.BackImage = backImage;
-                                    theme.BlackKeyNormalBack = blackKeyNormalBack;
-                                    theme.BlackKeyPressedBack = blackKeyPressedBack;
-                                    theme.NormalButtonBack = normalButtonBack;
-                                    theme.NormalButtonPressedBack = normalButtonPressedBack;
-                                    theme.WhiteKeyNormalBack = whiteKeyNormalBack;
-                                    theme.WhiteKeyPressedBack = whiteKeyPressedBack;
-                                    theme.SwitchBack = switchBack;
-                                    theme.SwitchButtonBack = switchButtonBack;
-                                    theme.ReturnButtonIcon = returnButtonIcon;
+                                    theme.BackImage = list[0];
+                                    theme.BlackKeyNormalBack = list[1];
+                                    theme.BlackKeyPressedBack = list[2];
+                                    theme.NormalButtonBack = list[3];
+                                    theme.NormalButtonPressedBack = list[4];
+                                    theme.WhiteKeyNormalBack = list[5];
+                                    theme.WhiteKeyPressedBack = list[6];
+                                    theme.SwitchBack = list[7];
+                                    theme.SwitchButtonBack = list[8];
+                                    theme.ReturnButtonIcon = list[9];
                                     theme.Thumbnail = value.Thumbnail;
                                     (musicKeyboard.Shape.extensionStyle as MusicKeyboardShapeExtStyle).Theme = theme;
                                 }

@@ -127,17 +127,7 @@ namespace DalviTra
                 // until then.
                 if (imageLst != null)
                 {
-                    // A returned list with fewer than ten entries throws here.
-                    var backImgUid = imageLst[0];
-                    var blackKeyNormalBack = imageLst[1];
-                    var blackKeyPressedBack = imageLst[2];
-                    var normalButtonBack = imageLst[3];
-                    var normalButtonPressedBack = imageLst[4];
-                    var whiteKeyNormalBack = imageLst[5];
-                    var whiteKeyPressedBack = imageLst[6];
-                    var switchBack = imageLst[7];
-                    var switchButtonBack = imageLst[8];
-                    var returnButtonIcon = imageLst[9];
+                    // A returned list with fewer than ten entries throws when the image fields are set.
                     var musicKeyboardShapeExtStyle = new MusicKeyboardShapeExtStyle();
                     // Id, name, colour and thumbnail come from the default theme, while every
                     // image field takes the value the download returned.
@@ -145,16 +135,16 @@ namespace DalviTra
                     newKeyboardTheme.Id = defaultTheme.Id;
                     newKeyboardTheme.Name = defaultTheme.Name;
                     newKeyboardTheme.ThemeColor = defaultTheme.ThemeColor;
-                    newKeyboardTheme.BackImage = backImgUid;
-                    newKeyboardTheme.BlackKeyNormalBack = blackKeyNormalBack;
-                    newKeyboardTheme.BlackKeyPressedBack = blackKeyPressedBack;
-                    newKeyboardTheme.NormalButtonBack = normalButtonBack;
-                    newKeyboardTheme.NormalButtonPressedBack = normalButtonPressedBack;
-                    newKeyboardTheme.WhiteKeyNormalBack = whiteKeyNormalBack;
-                    newKeyboardTheme.WhiteKeyPressedBack = whiteKeyPressedBack;
-                    newKeyboardTheme.SwitchBack = switchBack;
-                    newKeyboardTheme.SwitchButtonBack = switchButtonBack;
-                    newKeyboardTheme.ReturnButtonIcon = returnButtonIcon;
+                    newKeyboardTheme.BackImage = imageLst[0];
+                    newKeyboardTheme.BlackKeyNormalBack = imageLst[1];
+                    newKeyboardTheme.BlackKeyPressedBack = imageLst[2];
+                    newKeyboardTheme.NormalButtonBack = imageLst[3];
+                    newKeyboardTheme.NormalButtonPressedBack = imageLst[4];
+                    newKeyboardTheme.WhiteKeyNormalBack = imageLst[5];
+                    newKeyboardTheme.WhiteKeyPressedBack = imageLst[6];
+                    newKeyboardTheme.SwitchBack = imageLst[7];
+                    newKeyboardTheme.SwitchButtonBack = imageLst[8];
+                    newKeyboardTheme.ReturnButtonIcon = imageLst[9];
                     newKeyboardTheme.Thumbnail = defaultTheme.Thumbnail;
                     musicKeyboardShapeExtStyle.Theme = newKeyboardTheme;
                     shape.extensionStyle = musicKeyboardShapeExtStyle;
@@ -187,31 +177,21 @@ namespace DalviTra
             {
                 if (imageLst != null)
                 {
-                    var backImgUid = imageLst[0];
-                    var blackKeyNormalBack = imageLst[1];
-                    var blackKeyPressedBack = imageLst[2];
-                    var normalButtonBack = imageLst[3];
-                    var normalButtonPressedBack = imageLst[4];
-                    var whiteKeyNormalBack = imageLst[5];
-                    var whiteKeyPressedBack = imageLst[6];
-                    var switchBack = imageLst[7];
-                    var switchButtonBack = imageLst[8];
-                    var returnButtonIcon = imageLst[9];
                     var musicKeyboardShapeExtStyle = new MusicKeyboardShapeExtStyle();
                     var newKeyboardTheme = new MusicKeyboardTheme();
                     newKeyboardTheme.Id = defaultTheme.Id;
                     newKeyboardTheme.Name = defaultTheme.Name;
                     newKeyboardTheme.ThemeColor = defaultTheme.ThemeColor;
-                    newKeyboardTheme.BackImage = backImgUid;
-                    newKeyboardTheme.BlackKeyNormalBack = blackKeyNormalBack;
-                    newKeyboardTheme.BlackKeyPressedBack = blackKeyPressedBack;
-                    newKeyboardTheme.NormalButtonBack = normalButtonBack;
-                    newKeyboardTheme.NormalButtonPressedBack = normalButtonPressedBack;
-                    newKeyboardTheme.WhiteKeyNormalBack = whiteKeyNormalBack;
-                    newKeyboardTheme.WhiteKeyPressedBack = whiteKeyPressedBack;
-                    newKeyboardTheme.SwitchBack = switchBack;
-                    newKeyboardTheme.SwitchButtonBack = switchButtonBack;
-                    newKeyboardTheme.ReturnButtonIcon = returnButtonIcon;
+                    newKeyboardTheme.BackImage = imageLst[0];
+                    newKeyboardTheme.BlackKeyNormalBack = imageLst[1];
+                    newKeyboardTheme.BlackKeyPressedBack = imageLst[2];
+                    newKeyboardTheme.NormalButtonBack = imageLst[3];
+                    newKeyboardTheme.NormalButtonPressedBack = imageLst[4];
+                    newKeyboardTheme.WhiteKeyNormalBack = imageLst[5];
+                    newKeyboardTheme.WhiteKeyPressedBack = imageLst[6];
+                    newKeyboardTheme.SwitchBack = imageLst[7];
+                    newKeyboardTheme.SwitchButtonBack = imageLst[8];
+                    newKeyboardTheme.ReturnButtonIcon = imageLst[9];
                     newKeyboardTheme.Thumbnail = defaultTheme.Thumbnail;
                     musicKeyboardShapeExtStyle.Theme = newKeyboardTheme;
                     shape.extensionStyle = musicKeyboardShapeExtStyle;
