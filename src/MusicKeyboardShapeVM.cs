@@ -259,8 +259,8 @@ namespace DalviTra
 
         private RelayCommand playCommand;
         /// <summary>
-        /// / 获取播放命令。
-        /// /// </summary>
+        /// 获取播放命令。
+        /// </summary>
         public RelayCommand PlayCommand
         {
             get
@@ -272,8 +272,8 @@ namespace DalviTra
 
         private RelayCommand<string> keyDownCommand;
         /// <summary>
-        /// / 获取播放该按键的命令。
-        /// /// </summary>
+        /// 获取播放该按键的命令。
+        /// </summary>
         public RelayCommand<string> KeyDownCommand
         {
             get
@@ -285,8 +285,8 @@ namespace DalviTra
 
         private RelayCommand<MusicNoteModel> noteSelectCommand;
         /// <summary>
-        /// / 选中音符命令。
-        /// /// </summary>
+        /// 选中音符命令。
+        /// </summary>
         public RelayCommand<MusicNoteModel> NoteSelectCommand
         {
             get
@@ -306,8 +306,8 @@ namespace DalviTra
 
         private RelayCommand returnFirstCommand;
         /// <summary>
-        /// / 返回到开头命令。
-        /// /// </summary>
+        /// 返回到开头命令。
+        /// </summary>
         public RelayCommand ReturnFirstCommand
         {
             get
