@@ -1,7 +1,5 @@
-using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Threading;
 
 namespace DalviTra
 {

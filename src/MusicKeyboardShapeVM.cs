@@ -1,4 +1,3 @@
-using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using DalviTra.MusicEditor;
 using System;

@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using System.Net.Mime;
 using System.Windows;
 using System.Windows.Controls;
 using DalviTra.ShapeBase;

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media.Effects;
 using DalviTra.ShapeBase;
 
 namespace DalviTra
