@@ -45,24 +45,24 @@ namespace DalviTra
 				DefaultValue = null,
 				CoerceValueCallback = (d, baseValue) =>
 			{
-				var uc = (KeyButton) d;
+				var keyButton = (KeyButton) d;
 				var current = (MusicNoteModel) baseValue;
 				if (current != null)
 				{
 					//当前音符==按键值的时候
-					var isAct = current.KeyName == uc.CommandParameter.ToString();
-					if (uc.IsStudyMode)
+					var isAct = current.KeyName == keyButton.CommandParameter.ToString();
+					if (keyButton.IsStudyMode)
 					{
-						uc.IsStudyAlwaysShow = isAct ? Visibility.Visible : Visibility.Collapsed;
+						keyButton.IsStudyAlwaysShow = isAct ? Visibility.Visible : Visibility.Collapsed;
 					}
 					//用户播放，键值按下的时候
 					if (isAct)
 					{
-						uc.IsKeyPressed = true;
+						keyButton.IsKeyPressed = true;
 						// The pressed look lasts 150 ms, then clears on its own.
 						TimerHelper.Deley(150, () =>
 						{
-							uc.IsKeyPressed = false;
+							keyButton.IsKeyPressed = false;
 						});
 					}
 				}
